@@ -1473,6 +1473,7 @@ namespace NuclearSubmarine
                 }
                 catch (Exception e)
                 {
+                    filein.Close();
                     szActionDescription += "Error reading \"" + szPathname + "\":\n" + e.Message + "\n";
                     adventure_over();
                 }
